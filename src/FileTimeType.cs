@@ -1,0 +1,9 @@
+namespace Helpers.Extensions
+{
+	public enum FileTimeType
+	{
+		Null,
+		LastAccess,
+		LastWrite
+	}
+}

@@ -1,0 +1,6 @@
+using System.Data.Linq;
+
+namespace Helpers.Extensions
+{
+	public delegate TResult FuncGetLatest<out TResult>(ref Binary timestamp);
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Helpers.Extensions
+{
+	public interface INameProperty
+	{
+		String Name { get; set; }
+	}
+}

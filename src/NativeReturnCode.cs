@@ -1,0 +1,7 @@
+namespace Helpers.Extensions
+{
+	public enum NativeReturnCode
+	{
+		NoErrors = 0
+	}
+}

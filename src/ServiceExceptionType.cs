@@ -1,0 +1,11 @@
+namespace Helpers.Extensions
+{
+	public enum ServiceExceptionType
+	{
+		None = 0
+	  , Unknown
+	  , StartServiceTimedOut
+	  , StopServiceTimedOut
+	  , ServiceNotFound
+	}
+}
