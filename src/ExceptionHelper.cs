@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Data.SqlClient;
 using System.Globalization;
 using System.ServiceModel;
-using Helpers.Security;
 
 
 namespace Helpers.Extensions

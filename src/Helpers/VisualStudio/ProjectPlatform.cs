@@ -1,4 +1,5 @@
 namespace Helpers.VisualStudio {
+    using Helpers.Extensions;
     using System;
     using System.Xml;
 
