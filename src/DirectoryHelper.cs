@@ -23,6 +23,7 @@ namespace Helpers.Extensions
             if (!targetDirectoryInfo.Exists)
             {
                 targetDirectoryInfo.Create();
+                targetDirectoryInfo.Refresh();
                 targetDirectoryInfo.Attributes = FileAttributes.Normal;
             }
             else
@@ -31,6 +32,7 @@ namespace Helpers.Extensions
                 {
                     Delete(targetDirectoryInfo, FileDeleteOptions.AllFiles);
                     targetDirectoryInfo.Create();
+                    targetDirectoryInfo.Refresh();
                     targetDirectoryInfo.Attributes = FileAttributes.Normal;
                 }
             }
@@ -173,6 +175,7 @@ namespace Helpers.Extensions
             if (!tempDirectory.Exists)
             {
                 tempDirectory.Create();
+                tempDirectory.Refresh();
             }
             tempDirectory.Attributes = fileAttributes;
             return tempDirectory;
