@@ -124,12 +124,12 @@ namespace Helpers.Extensions
 			// a fraction part, rebuilt after a leading "." and read with ToDecimalOrZero.
 			Comparison<string> comparison = delegate( string source, string target ) {
 				int sourceDot = source.IndexOf( '.' );
-				long sourceWholeValue = sourceDot > 0 ? source.Substring( 0, sourceDot ).ToLongOrZero() : source.ToLongOrZero();
+				long sourceWholeValue = sourceDot >= 0 ? source.Substring( 0, sourceDot ).ToLongOrZero() : source.ToLongOrZero();
 				// The fraction counts only when the string has a dot, so "7" has a fraction of 0.
 				// Fractions compare as decimals, so "2.10" (0.10) sorts before "2.9" (0.9).
 				decimal sourceFractionValue = sourceDot >= 0 ? ( "." + source.Substring( sourceDot ).ToNumeric() ).ToDecimalOrZero() : 0;
 				int targetDot = target.IndexOf( '.' );
-				long targetWholeValue = targetDot > 0 ? target.Substring( 0, targetDot ).ToLongOrZero() : target.ToLongOrZero();
+				long targetWholeValue = targetDot >= 0 ? target.Substring( 0, targetDot ).ToLongOrZero() : target.ToLongOrZero();
 				decimal targetFractionValue = targetDot >= 0 ? ( "." + target.Substring( targetDot ).ToNumeric() ).ToDecimalOrZero() : 0;
 
 				// The whole parts decide first, so "10.1" sorts after "9.99". Only when the whole

@@ -52,7 +52,7 @@ namespace Helpers.Extensions
 			{
 				if (_cachedPhoneNumber10Regex == null)
 				{
-					_cachedPhoneNumber10Regex = new Regex(@"((\(\d{3}\) ?|(\d{3}-))?\d{3}-\d{4}");
+					_cachedPhoneNumber10Regex = new Regex(@"((\(\d{3}\) ?)|(\d{3}-))?\d{3}-\d{4}");
 				}
 
 				return _cachedPhoneNumber10Regex; 
