@@ -211,8 +211,6 @@ namespace Helpers.Extensions
             databaseName = GetDatabaseNames(sqlConnection).Find(databaseName, System.StringComparison.OrdinalIgnoreCase);
             if (databaseName.IsNullOrEmpty()) return false;
 
-            databaseName = '[' + databaseName + ']';
-
             using (var sqlCommand = sqlConnection.CreateCommand())
             {
                 sqlCommand.CommandTimeout = (int)new System.TimeSpan(0, 3, 0).TotalSeconds;
@@ -252,7 +250,7 @@ namespace Helpers.Extensions
                     {
                         //  SQL Server is searched to find the given database name before it is used which prevents TSQL injection; this is why
                         //     we can ignore the 'Microsoft.Security : CA2100' warning only on this method.
-                        sqlCommand.CommandText = SqlScripts.DropDatabase.Replace(SqlScripts.DatabaseNameKey, databaseName);
+                        sqlCommand.CommandText = "USE master; " + SqlScripts.DropDatabase.Replace(SqlScripts.DatabaseNameKey, databaseName);
                         sqlCommand.ExecuteNonQuery();
                         
                         return true;

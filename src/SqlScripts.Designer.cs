@@ -49,21 +49,20 @@ namespace Helpers.Extensions {
         
         /// <summary>
         ///   Looks up a localized string similar to IF NOT EXISTS (
-        ///                  SELECT * FROM sys.extended_properties
+        ///                  SELECT * FROM [{databaseName}].sys.extended_properties
         ///                  WHERE major_id = 0
-        ///                  AND name = 'Setting'
+        ///                  AND name = @propertyName
         ///               )
         ///               BEGIN
-        ///               	EXEC sp_addextendedproperty
-        ///               		@name = &apos;Setting&apos;
-        ///               		, @value = @newXmlValue
+        ///               	EXEC [{databaseName}].sys.sp_addextendedproperty
+        ///               		@name = @propertyName
+        ///               		, @value = @propertyValue;
         ///               END
         ///               ELSE
         ///               BEGIN
-        ///               	DECLARE @curXmlValue XML;
-        ///               	EXEC sp_addextendedproperty
-        ///               		@name = &apos;Setting&apos;
-        ///               		, @value = @newXmlValue;
+        ///               	EXEC [{databaseName}].sys.sp_updateextendedproperty
+        ///               		@name = @propertyName
+        ///               		, @value = @propertyValue;
         ///               END;.
         /// </summary>
         internal static string DatabaseExtendedProperty_AddOrUpdate {
@@ -328,7 +327,7 @@ namespace Helpers.Extensions {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {extendedPropertyName}.
+        ///   Looks up a localized string similar to @propertyName.
         /// </summary>
         internal static string ExtendedPropertyNameKey {
             get {
@@ -337,7 +336,7 @@ namespace Helpers.Extensions {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {extendedPropertyValueXml}.
+        ///   Looks up a localized string similar to @propertyValue.
         /// </summary>
         internal static string ExtendedPropertyValueKey {
             get {
