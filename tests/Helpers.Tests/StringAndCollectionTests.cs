@@ -133,10 +133,11 @@ namespace Helpers.Tests
 		[Fact]
 		public void EncryptWithDpapi_DecryptsInTheSameScope()
 		{
-			var plain = ProtectedData.Unprotect("secret".EncryptWithDpapi(DataProtectionScope.CurrentUser), null, DataProtectionScope.CurrentUser);
+			var plain = ProtectedData.Unprotect("secret".EncryptWithDpapi(), null, DataProtectionScope.LocalMachine);
 			Assert.Equal("secret", Encoding.UTF8.GetString(plain));
 			var keyed = "secret".EncryptWithDpapi(DataProtectionScope.CurrentUser, "key");
 			Assert.Equal("secret", Encoding.UTF8.GetString(ProtectedData.Unprotect(keyed, Encoding.UTF8.GetBytes("key"), DataProtectionScope.CurrentUser)));
+			Assert.Throws<CryptographicException>(() => ProtectedData.Unprotect(keyed, Encoding.UTF8.GetBytes("other"), DataProtectionScope.CurrentUser));
 			Assert.Throws<ArgumentException>(() => ((string) null).EncryptWithDpapi());
 		}
 
