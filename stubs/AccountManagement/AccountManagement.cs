@@ -52,11 +52,6 @@ namespace System.DirectoryServices.AccountManagement
             Name = samAccountName;
         }
 
-        public PrincipalContext Context
-        {
-            get { return _context; }
-        }
-
         public string Name { get; set; }
 
         public SecurityIdentifier Sid { get; private set; }
