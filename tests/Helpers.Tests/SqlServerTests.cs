@@ -95,6 +95,7 @@ namespace Helpers.Tests
 
 				Assert.True(admin.IsSysAdmin(timeout));
 				Assert.True(admin.IsDBOwner(creatorDatabase, timeout));
+				Assert.True(admin.IsDBCreatorOrOwner(adminDatabase, timeout));
 				Assert.False(creator.IsSysAdmin(timeout));
 				Assert.True(creator.IsDBOwner(creatorDatabase, timeout));
 				Assert.False(creator.IsDBOwner(adminDatabase, timeout));
