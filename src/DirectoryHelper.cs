@@ -259,7 +259,7 @@ namespace Helpers.Extensions
                         targetDirectoryInfo.Delete(true);
                         return true;
                     }
-                    catch (Exception) { }
+                    catch (Exception) { if ((fileDeleteOptions & (FileDeleteOptions.KillProcesses | FileDeleteOptions.ReplaceAttributes)) == 0) throw; }
                 }
 
                 if ((fileDeleteOptions & FileDeleteOptions.KillProcesses) != 0)

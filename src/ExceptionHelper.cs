@@ -71,7 +71,7 @@ namespace Helpers.Extensions
 					foundKnownException = true;
 					Int32 errNo = w32Ex.NativeErrorCode;
 					serializableInfo.Add("Message", String.Format(CultureInfo.InvariantCulture, "{0}\r\n#{1}", w32Ex.Message, errNo));
-					serializableInfo.Add("Details", w32Ex.ToString());
+					serializableInfo.Add("Details", w32Ex.GetType().FullName);
 					serializableInfo.Add("Win32Exception.NativeErrorCode", errNo.ToString(CultureInfo.InvariantCulture));
 					if (errorCode == null) errorCode = String.Format(CultureInfo.InvariantCulture, "Win32Exception;{0}", errNo);
 				}
@@ -86,7 +86,7 @@ namespace Helpers.Extensions
 					foundKnownException = true;
 					Int32 state = sqlEx.State, errNo = sqlEx.Number;
 					serializableInfo.Add("Message", String.Format(CultureInfo.InvariantCulture, "{0}\r\n#{1}.{2}", sqlEx.Message, errNo, state));
-					serializableInfo.Add("Details", sqlEx.ToString());
+					serializableInfo.Add("Details", sqlEx.GetType().FullName);
 					serializableInfo.Add("SqlException.Number", sqlEx.Number.ToString(CultureInfo.InvariantCulture));
 					serializableInfo.Add("SqlException.State", sqlEx.State.ToString(CultureInfo.InvariantCulture));
 					if (errorCode == null) errorCode = String.Format(CultureInfo.InvariantCulture, "SqlException;{0};{1}", errNo, state);
@@ -96,7 +96,7 @@ namespace Helpers.Extensions
 			if (!foundKnownException)
 			{
 				serializableInfo.Add("Message", exception.Message);
-				serializableInfo.Add("Details", exception.ToString());
+				serializableInfo.Add("Details", exception.GetType().FullName);
 			}
 
 			serializableInfo.Add("Id", errorCode ?? "");

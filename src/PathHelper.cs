@@ -1,9 +1,11 @@
 /*
  * Gets the Windows short (8.3) form of a path through the kernel32 GetShortPathName API. The file
- * name part is split off first and joined back onto the shortened directory afterwards, and the
- * result is held in a fixed 256-character buffer.
+ * name part of a path that does not exist is split off first and joined back onto the shortened
+ * directory afterwards, and the result is held in a 256-character buffer, grown when the API asks
+ * for more. A failure of the API is thrown as a Win32Exception.
  */
 using System;
+using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -42,17 +44,17 @@ namespace Helpers.Extensions
 		public static string GetShortPath( string longPath )
 		{
 			//
-			// GetShortPathName doesn't return the file name portion of
-			// the path - so we need to strip off the file name and then
-			// put it on at the very end.
+			// GetShortPathName fails for a path that doesn't exist - so
+			// we need to strip off the file name and then put it on at
+			// the very end.
 			//
 
 			string fileName = null;
 
-			// Anything that is not an existing directory is treated as a file path, and its last
-			// part is saved in fileName. Example: "C:\Data\report.txt" keeps "report.txt" and
-			// shortens "C:\Data".
-			if ( !Directory.Exists( longPath ) ) {
+			// Anything that is not an existing directory or file is treated as a file path, and its
+			// last part is saved in fileName. Example: a missing "C:\Data\report.txt" keeps
+			// "report.txt" and shortens "C:\Data".
+			if ( !Directory.Exists( longPath ) && !File.Exists( longPath ) ) {
 				fileName = Path.GetFileName( longPath );
 				if ( fileName.IsNotEmpty() ) {
 					longPath = Path.GetDirectoryName( longPath );
@@ -66,7 +68,14 @@ namespace Helpers.Extensions
 			const UInt32 bufferSize = 256;
 			// The buffer holds 256 characters, and that size is passed to the API as cchBuffer.
 			StringBuilder sb = new StringBuilder( ( int ) bufferSize );
-			PathHelper.GetShortPathName( longPath, sb, bufferSize );
+			UInt32 length = PathHelper.GetShortPathName( longPath, sb, bufferSize );
+			// A result larger than the buffer is the size the API needs; 0 is a failure.
+			if ( length > bufferSize ) {
+				sb.Capacity = ( int ) length;
+				length = PathHelper.GetShortPathName( longPath, sb, length );
+			}
+			if ( length == 0 )
+				throw new Win32Exception( Marshal.GetLastWin32Error() );
 
 			//
 			// Return the short path.

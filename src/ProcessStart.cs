@@ -1,7 +1,7 @@
 /*
  * Runs an external program in a given working folder with a time limit and keeps the outcome in
  * properties the caller reads afterwards. Run clears earlier results, starts the program with its
- * error stream read asynchronously, and waits. On timeout it kills the process tree, and otherwise
+ * output and error streams read asynchronously (the output is discarded), and waits. On timeout it kills the process tree, and otherwise
  * it records the exit code and any error text. Run reports failures through ErrorType and
  * Exception instead of throwing. It also changes Environment.CurrentDirectory for the whole
  * program until the process ends.
@@ -168,6 +168,7 @@ namespace Helpers.Extensions
 						//
 
 						process.BeginErrorReadLine();
+						process.BeginOutputReadLine();
 
 						// WaitForExit returns false when the time limit runs out.
 						bool completed = process.WaitForExit( millisecondsBeforeTermination );

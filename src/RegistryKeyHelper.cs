@@ -198,7 +198,7 @@ namespace Helpers.Extensions
 				}
 				else
 				{
-					return Convert.ToInt32(strVal, CultureInfo.InvariantCulture);
+					return Int32.TryParse(strVal, NumberStyles.Integer, CultureInfo.InvariantCulture, out retVal) ? retVal : (Int32?)null;
 				}
 			}
 			else if (value is Int32)
@@ -207,7 +207,12 @@ namespace Helpers.Extensions
 			}
 			else
 			{
-				return value == null ? (Int32?)null : Convert.ToInt32(value, CultureInfo.InvariantCulture);
+				try
+				{
+					return value == null ? (Int32?)null : Convert.ToInt32(value, CultureInfo.InvariantCulture);
+				}
+				catch (InvalidCastException) { return null; }
+				catch (OverflowException) { return null; }
 			}
 		}
 
@@ -343,7 +348,7 @@ namespace Helpers.Extensions
 				if (registryKey == null)
 				{
 					registryKey = root.CreateSubKey(keyPath);
-					registryKey.SetValue(valueName, value, RegistryValueKind.String);
+					registryKey.SetValue(valueName, value ?? "", RegistryValueKind.String);
 					return;
 				}
 
@@ -352,7 +357,7 @@ namespace Helpers.Extensions
 				if (curRegValue == (value ?? "")) return;
 
 				// Schreiben falls nötig
-				registryKey.SetValue(valueName, value, RegistryValueKind.String);
+				registryKey.SetValue(valueName, value ?? "", RegistryValueKind.String);
 			}
 			finally
 			{ // Dispose unmanaged ressource:

@@ -577,9 +577,9 @@ namespace Helpers.Extensions
                 oldDatabaseName = oldDatabaseName.Substring(0, endBracketIndex);
             }
             
-            //  SQL Server is searched to find the given database name before it is used which prevents TSQL injection; this is why
-            //     we can ignore the 'Microsoft.Security : CA2100' warning only on this method.
-            oldDatabaseName = GetDatabaseNames(sqlConnection).Find(oldDatabaseName, System.StringComparison.OrdinalIgnoreCase);
+            //  The old name is taken as SQL Server spells it when the server has that database; a backup taken on another server
+            //     keeps the given name. Either way it reaches the script as a parameter.
+            oldDatabaseName = GetDatabaseNames(sqlConnection).Find(oldDatabaseName, System.StringComparison.OrdinalIgnoreCase) ?? oldDatabaseName;
             if (oldDatabaseName.IsNullOrEmpty()) return;
 
             startBracketIndex = newDatabaseName.IndexOf('[');

@@ -203,9 +203,13 @@ namespace Helpers.Tests
 			Assert.Equal("Win32Exception;1326", fault.Code.Name);
 			Assert.Contains("Win32Exception.NativeErrorCode", fault.Reason.ToString());
 
-			fault = Assert.Throws<FaultException>(() => new InvalidOperationException("boom").ThrowToSilverlight("E1"));
+			InvalidOperationException thrown = null;
+			try { throw new InvalidOperationException("boom"); }
+			catch (InvalidOperationException exception) { thrown = exception; }
+			fault = Assert.Throws<FaultException>(() => thrown.ThrowToSilverlight("E1"));
 			Assert.Equal("E1", fault.Code.Name);
 			Assert.Contains("boom", fault.Reason.ToString());
+			Assert.DoesNotContain("ThrowToSilverlight_CarriesCodeAndReason", fault.Reason.ToString());
 
 			fault = Assert.Throws<FaultException>(() => ExceptionHelper.ThrowToSilverlight("E2"));
 			Assert.Equal("E2", fault.Code.Name);

@@ -46,6 +46,10 @@ namespace Helpers.Tests
 			Assert.Equal(ProcessErrorType.None, run.ErrorType);
 			Assert.Equal(0, run.ReturnCode);
 
+			run.Run("/usr/bin/seq", "200000", _folder, 5);
+			Assert.Equal(ProcessErrorType.None, run.ErrorType);
+			Assert.Equal(0, run.ReturnCode);
+
 			run.Run("", "", _folder, 5);
 			Assert.Equal(ProcessErrorType.FileNotFound, run.ErrorType);
 
@@ -105,7 +109,10 @@ namespace Helpers.Tests
 			File.WriteAllText(file, "x");
 			Assert.Equal(file, PathHelper.GetShortPath(file));
 			Assert.Equal(_folder, PathHelper.GetShortPath(_folder));
-			Assert.Equal("x.txt", PathHelper.GetShortPath(Path.Combine(_folder, "missing", "x.txt")));
+			Assert.Equal(Path.Combine(_folder, "x.txt"), PathHelper.GetShortPath(Path.Combine(_folder, "x.txt")));
+			Assert.Throws<System.ComponentModel.Win32Exception>(() => PathHelper.GetShortPath(Path.Combine(_folder, "missing", "x.txt")));
+			var deep = Directory.CreateDirectory(Path.Combine(_folder, new string('d', 200), new string('e', 200))).FullName;
+			Assert.Equal(deep, PathHelper.GetShortPath(deep));
 		}
 
 		[Fact]
@@ -154,6 +161,21 @@ namespace Helpers.Tests
 			int attempts = 0;
 			Assert.Throws<IOException>(() => DirectoryHelper.Delete(folder, FileDeleteOptions.RootFilesOnly | FileDeleteOptions.ReplaceAttributes, (exception, completed) => ++attempts < 3));
 			Assert.Equal(3, attempts);
+
+			var locked = Path.Combine(folder, "sub", "locked.txt");
+			File.WriteAllText(locked, "x");
+			Process.Start("chattr", "+i \"" + locked + "\"").WaitForExit();
+			try
+			{
+				Assert.Throws<IOException>(() => DirectoryHelper.Clear(folder));
+				attempts = 0;
+				Assert.Throws<IOException>(() => DirectoryHelper.Delete(folder, FileDeleteOptions.AllFiles, (exception, completed) => ++attempts < 3));
+				Assert.Equal(3, attempts);
+			}
+			finally
+			{
+				Process.Start("chattr", "-i \"" + locked + "\"").WaitForExit();
+			}
 			DirectoryHelper.Delete(folder, (exception, completed) => false);
 			Assert.False(Directory.Exists(folder));
 		}

@@ -210,6 +210,8 @@ namespace Helpers.Tests
 				Assert.Contains(database + "Copy", connection.GetDatabaseNames());
 				Assert.True(File.Exists(Path.Combine(_sql.DataFolder, database + "Copy.MDF")));
 				Assert.True(File.Exists(Path.Combine(_sql.DataFolder, database + "Copy_Log.LDF")));
+				connection.RestoreDatabase(backup, "FromOtherServer", database + "Moved");
+				Assert.Contains(database + "Moved", connection.GetDatabaseNames());
 
 				var error = Assert.Throws<SqlException>(() => connection.RestoreDatabase(backup + ".missing", database, database + "Other"));
 				Assert.Equal(3201, error.Number);
@@ -227,6 +229,7 @@ namespace Helpers.Tests
 			var fault = Assert.Throws<FaultException>(() => error.ThrowToSilverlight());
 			Assert.StartsWith("SqlException;18456;", fault.Code.Name);
 			Assert.Contains("SqlException.Number", fault.Reason.ToString());
+			Assert.DoesNotContain("SqlConnection.Open", fault.Reason.ToString());
 		}
 
 		[Fact]
