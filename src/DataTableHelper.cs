@@ -79,7 +79,7 @@ namespace Helpers.Extensions
 						if(newValue == DBNull.Value)
 							continue;
 
-						if(newValue == oldValue)
+						if(newValue.Equals(oldValue))
 							continue;
 
 						targetRow[column] = newValue;

@@ -61,7 +61,7 @@ namespace Helpers.Extensions
 				foundKey = thisKey;
 				break;
 			}
-			if (foundKey.IsNullOrEmpty()) return default(TValue);
+			if (foundKey == null) return default(TValue);
 			TValue returnValue = dictionary[foundKey];
 			dictionary.Remove(foundKey);
 			return returnValue;

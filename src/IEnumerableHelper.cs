@@ -522,7 +522,7 @@ namespace Helpers.Extensions
 				return string.Empty;
 			System.Text.StringBuilder buffer = new System.Text.StringBuilder();
 			foreach ( var tValue in enumerable ) {
-				buffer.Append( tValue.ToString() );
+				buffer.Append( tValue );
 			}
 			return buffer.ToString();
 		}
@@ -543,15 +543,17 @@ namespace Helpers.Extensions
 			if ( separator == null )
 				separator = string.Empty;
 			System.Text.StringBuilder buffer = new System.Text.StringBuilder();
+			bool isFirst = true;
 			foreach ( T tValue in enumerable ) {
-				// The separator goes before every item except when the buffer is still empty.
+				// The separator goes before every item except the first, and a null item adds no text.
 				// Example: {"a","b","c"} with ", " gives "a, b, c".
-				if ( buffer.Length < 1 ) {
-					buffer.Append( tValue.ToString() );
+				if ( isFirst ) {
+					buffer.Append( tValue );
+					isFirst = false;
 				}
 				else {
 					buffer.Append( separator );
-					buffer.Append( tValue.ToString() );
+					buffer.Append( tValue );
 				}
 			}
 			return buffer.ToString();

@@ -51,10 +51,10 @@ namespace Helpers.Extensions
 			if ( list == null )
 				throw new ArgumentNullException( "list" );
 
-			// Each existing item is compared through its ToString text. Example: a list holding
-			// "Red" with "red" and OrdinalIgnoreCase returns false and adds nothing.
+			// Each existing item but a null one is compared through its ToString text. Example: a list
+			// holding "Red" with "red" and OrdinalIgnoreCase returns false and adds nothing.
 			foreach ( var item in list ) {
-				if ( item.ToString().Equals( newText, comparison ) )
+				if ( item != null && item.ToString().Equals( newText, comparison ) )
 					return false;
 			}
 			// newText is appended at the end only after every item has been checked.

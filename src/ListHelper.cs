@@ -165,8 +165,8 @@ namespace Helpers.Extensions
 				object itemX = item;
 				// itemFormat is applied to each item's text with nothing between items, and a null
 				// item is formatted as "". Example: {"a", null, "b"} with "[{0}]" gives
-				// "[a][][b]".
-				buffer.Append( string.Format( cultureInfo, itemFormat, ( itemX ?? "" ).ToString() ) );
+				// "[a][][b]". A null itemFormat adds each item's text as it is.
+				buffer.Append( string.Format( cultureInfo, itemFormat ?? "{0}", ( itemX ?? "" ).ToString() ) );
 			}
 
 			return buffer.ToString();

@@ -52,7 +52,7 @@ namespace Helpers.Extensions
 			{
 				if (_cachedPhoneNumber10Regex == null)
 				{
-					_cachedPhoneNumber10Regex = new Regex(@"((\(\d{3}\) ?)|(\d{3}-))?\d{3}-\d{4}");
+					_cachedPhoneNumber10Regex = new Regex(@"^((\(\d{3}\) ?)|(\d{3}-))?\d{3}-\d{4}$");
 				}
 
 				return _cachedPhoneNumber10Regex; 
@@ -64,7 +64,7 @@ namespace Helpers.Extensions
 			{
 				if (_cachedSocialSecurityNumberRegex == null)
 				{
-					_cachedSocialSecurityNumberRegex = new Regex(@"\d{3}-\d{2}-\d{4}");
+					_cachedSocialSecurityNumberRegex = new Regex(@"^\d{3}-\d{2}-\d{4}$");
 				}
 
 				return _cachedSocialSecurityNumberRegex; 
@@ -76,7 +76,7 @@ namespace Helpers.Extensions
 			{
 				if (_cachedUrlRegex == null)
 				{
-					_cachedUrlRegex = new Regex(@"http://([\w-]+\.)+[\w-]+(/[\w-./?%&=]*)?");
+					_cachedUrlRegex = new Regex(@"https?://([\w-]+\.)+[\w-]+(/[\w-./?%&=]*)?");
 				}
 
 				return _cachedUrlRegex; 
@@ -89,7 +89,7 @@ namespace Helpers.Extensions
 			{
 				if (_cachedZipCodeRegex == null)
 				{
-					_cachedZipCodeRegex = new Regex(@"\d{5}(-\d{4})?");
+					_cachedZipCodeRegex = new Regex(@"^\d{5}(-\d{4})?$");
 				}
 
 				return _cachedZipCodeRegex; 
@@ -131,7 +131,7 @@ namespace Helpers.Extensions
 		{
 			//! CODE: _String_Deserialize
 
-			using (MemoryStream ms = new MemoryStream(System.Text.Encoding.ASCII.GetBytes(xmlText)))
+			using (MemoryStream ms = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xmlText)))
 			{
 				XmlSerializer xmlSerializedWriter = new XmlSerializer(newType);
 
@@ -510,7 +510,7 @@ namespace Helpers.Extensions
 				}
 				numberOfDashes++;
 			}
-			return isNumeric;
+			return isNumeric && value.IndexOf('.') == value.LastIndexOf('.') && value.Trim('-', '.').Length > 0;
 		}
 
 		/// <summary>
@@ -571,7 +571,7 @@ namespace Helpers.Extensions
 		{
 			//! CODE: _String_IsValidDisplayName
 
-			Regex validDisplayNameTest = new Regex(@"^([a-zA-Z0-9-_ ]*[a-zA-Z0-9 ])*$");
+			Regex validDisplayNameTest = new Regex(@"^([a-zA-Z0-9-_ ]*[a-zA-Z0-9 ])?$");
 			Match match = validDisplayNameTest.Match(text);
 
 			return match.Success;
@@ -731,9 +731,7 @@ namespace Helpers.Extensions
 			if (string.IsNullOrEmpty(text))
 				throw new ArgumentNullException("text");
 
-			text = text.Replace("&&", "amp;");
-			text = text.Replace("&", string.Empty);
-			text = text.Replace("amp;", "&");
+			text = Regex.Replace(text, "&(&?)", "$1");
 
 			return text;
 		}
@@ -1422,7 +1420,7 @@ namespace Helpers.Extensions
 			if (newType == null)
 				return null;
 
-			using (MemoryStream ms = new MemoryStream(System.Text.Encoding.ASCII.GetBytes(xmlText)))
+			using (MemoryStream ms = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xmlText)))
 			{
 				XmlSerializer xmlSerializedWriter = new XmlSerializer(newType);
 
@@ -1451,7 +1449,7 @@ namespace Helpers.Extensions
 			if (newType == null)
 				return null;
 
-			using (MemoryStream ms = new MemoryStream(System.Text.Encoding.ASCII.GetBytes(xmlText)))
+			using (MemoryStream ms = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xmlText)))
 			{
 				DataContractSerializer serializer = new DataContractSerializer(newType);
 
@@ -1482,7 +1480,7 @@ namespace Helpers.Extensions
 			if (string.IsNullOrEmpty(xmlText))
 				return default(T);
 
-			using (MemoryStream ms = new MemoryStream(System.Text.Encoding.ASCII.GetBytes(xmlText)))
+			using (MemoryStream ms = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xmlText)))
 			{
 				DataContractSerializer serializer = new DataContractSerializer(typeof(T));
 

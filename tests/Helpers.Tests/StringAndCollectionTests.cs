@@ -30,17 +30,23 @@ namespace Helpers.Tests
 			Assert.False("".IsInteger());
 			Assert.True("-1.5".IsNumeric());
 			Assert.False("1-5".IsNumeric());
+			Assert.False("1.2.3".IsNumeric());
+			Assert.False(".".IsNumeric());
 			Assert.True("(555) 123-4567".IsPhoneNumber10());
 			Assert.True("555-123-4567".IsPhoneNumber10());
 			Assert.False("5551234567".IsPhoneNumber10());
+			Assert.False("1555-123-45678".IsPhoneNumber10());
 			Assert.True("123-45-6789".IsSocialSecurityNumber());
 			Assert.False("123456789".IsSocialSecurityNumber());
+			Assert.False("x123-45-67890".IsSocialSecurityNumber());
 			Assert.True("http://www.example.com/a?b=1".IsUrl());
+			Assert.True("https://www.example.com/a".IsUrl());
 			Assert.False("www example".IsUrl());
 			Assert.True("Joe Smith-2".IsValidDisplayName());
 			Assert.False("Joe!".IsValidDisplayName());
 			Assert.True("12345-6789".IsZipCode());
 			Assert.False("1234".IsZipCode());
+			Assert.False("123456".IsZipCode());
 			Assert.True(" n/a ".IsNullOrEmptyOrNA());
 			Assert.False("x".IsNullOrEmptyOrNA());
 		}
@@ -117,12 +123,13 @@ namespace Helpers.Tests
 		[Fact]
 		public void XmlText_ToObjectsAndAttributes()
 		{
-			var xml = "<Sample><Name>n</Name><Count>2</Count></Sample>";
+			var xml = "<Sample><Name>Zoë</Name><Count>2</Count></Sample>";
+			Assert.Equal("Zoë", ((Sample) xml.Deserialize(typeof(Sample))).Name);
 			Assert.Equal(2, ((Sample) xml.Deserialize(typeof(Sample))).Count);
-			Assert.Equal("n", ((Sample) xml.ToObject(typeof(Sample))).Name);
+			Assert.Equal("Zoë", ((Sample) xml.ToObject(typeof(Sample))).Name);
 			Assert.Null("".ToObject(typeof(Sample)));
-			var contract = "<Sample xmlns='http://schemas.datacontract.org/2004/07/Helpers.Tests'><Count>4</Count><Name>dc</Name></Sample>";
-			Assert.Equal("dc", ((Sample) contract.ToObjectByDataContract(typeof(Sample))).Name);
+			var contract = "<Sample xmlns='http://schemas.datacontract.org/2004/07/Helpers.Tests'><Count>4</Count><Name>dç</Name></Sample>";
+			Assert.Equal("dç", ((Sample) contract.ToObjectByDataContract(typeof(Sample))).Name);
 			Assert.Equal(4, contract.ToObjectByDataContract<Sample>().Count);
 			Assert.Equal("2", "<r><ITEM ID='1'/><item id='2'/></r>".XmlReadAttribute("item", "id", StringComparison.Ordinal));
 			Assert.Equal("1", "<r><item id='1'/></r>".XmlReadAttribute("ITEM", "ID"));
@@ -158,6 +165,8 @@ namespace Helpers.Tests
 			Assert.Null(list.FirstOrNull(null));
 			Assert.Equal(new[] { "a", "b" }, list.Top(2));
 			Assert.Equal("a|b|c", list.ToString("|"));
+			Assert.Equal("|b", IEnumerableHelper.ToString(new[] { "", "b" }, "|"));
+			Assert.Equal("ac", IEnumerableHelper.ToString(new[] { "a", null, "c" }));
 			Assert.Equal(new[] { 1 }, new object[] { "x", 1 }.ToArray<int>());
 			Assert.Equal("a", list.PullFirst());
 			Assert.Equal("c", list.PullLast());
