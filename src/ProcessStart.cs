@@ -1,10 +1,10 @@
 /*
  * Runs an external program in a given working folder with a time limit and keeps the outcome in
  * properties the caller reads afterwards. Run clears earlier results, starts the program with its
- * output and error streams read asynchronously (the output is discarded), and waits. On timeout it kills the process tree, and otherwise
- * it records the exit code and any error text. Run reports failures through ErrorType and
- * Exception instead of throwing. It also changes Environment.CurrentDirectory for the whole
- * program until the process ends.
+ * output and error streams read asynchronously (the output is discarded), and waits. On timeout
+ * it kills the process tree, and otherwise it records the exit code and any error text. Run
+ * reports failures through ErrorType and Exception instead of throwing. It also changes
+ * Environment.CurrentDirectory for the whole program until the process ends.
  */
 using System;
 using System.Diagnostics;
