@@ -40,7 +40,6 @@ namespace Helpers.Extensions
 		/// </summary>
 		/// <param name="longPath">The long un-compressed path.</param>
 		/// <returns>The 8.3 compressed path.</returns>
-		[SuppressMessage( "Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "Helpers.Extensions.PathHelper.GetShortPathName(System.String,System.Text.StringBuilder,System.UInt32)" )]
 		public static string GetShortPath( string longPath )
 		{
 			//
