@@ -62,7 +62,7 @@ namespace Helpers.Extensions
 		}
 
 		/// <summary>
-		/// Counts the number of items in a collection, even if (MANDATORY)
+		/// Counts the number of items in a collection, even if
 		/// the <see cref="IEnumerator.MoveNext"/> method is not implemented.
 		/// </summary>
 		/// <param name="collection">Any collection.</param>

@@ -20,7 +20,6 @@ namespace Helpers.Extensions
 		/// <returns><see langword="true" /> if <paramref name="valueToFind"/> exists; <see langword="false" />, otherwise.</returns>
 		public static bool Contains(this System.Collections.Generic.IEnumerable<string> strings, string valueToFind, StringComparison stringComparison)
 		{
-			//! CODE: _IEnumerableString_Contains_String_StringComparison
 			if (valueToFind == null)
 				return false;
 
@@ -44,7 +43,6 @@ namespace Helpers.Extensions
 		/// <returns>The string that representing <paramref name="valueToFind"/> found in <paramref name="strings" />; <see langword="null" />, otherwise.</returns>
 		public static string Find(this IEnumerable<string> strings, string valueToFind, StringComparison stringComparison)
 		{
-			//! CODE: _IEnumerableString_Find_String_StringComparison
 			if (valueToFind == null)
 				return null;
 
@@ -68,7 +66,6 @@ namespace Helpers.Extensions
 		/// <exception cref="ArgumentOutOfRangeException"><paramref name="startIndex" /> is less than zero or indicates a position not within an item.</exception>
 		public static IList<string> Substring(this IEnumerable<string> items, int startIndex)
 		{
-			//! CODE: _IEnumerableString_Substring_Integer
 			if (items == null)
 				throw new ArgumentNullException("items");
 

@@ -14,12 +14,10 @@ namespace Helpers.Extensions
 		{
 			get
 			{
-				// _Progress_Get
 				return _message;
 			}
 			set
 			{
-				// _Progress_Set
 				_message = value;
 			}
 		}
@@ -29,7 +27,6 @@ namespace Helpers.Extensions
 		/// </summary>
 		public Progress()
 		{
-			// _Progress_Progress
 		}
 
 		/// <summary>
@@ -40,7 +37,6 @@ namespace Helpers.Extensions
 		/// </param>
 		public Progress(string message)
 		{
-			// _Progress_Progress_String
 			_message = message;
 		}
 
@@ -73,7 +69,6 @@ namespace Helpers.Extensions
 		/// </param>
 		public Progress(string message, CultureInfo cultureInfo, params object[] args)
 		{
-			//! CODE: _Progress_Progress_String_CultureInfo_StringMessageObjectArray
 			if (string.IsNullOrEmpty(message))
 				throw new ArgumentNullException("message");
 
@@ -92,7 +87,6 @@ namespace Helpers.Extensions
 		/// </returns>
 		public override string ToString()
 		{
-			// _ToString
 			return _message ?? base.ToString();
 		}
 	}
@@ -119,12 +113,10 @@ namespace Helpers.Extensions
 		{
 			get
 			{
-				// _FileProgress_FileIndex_Get
 				return _fileIndex;
 			}
 			set
 			{
-				// _FileProgress_FileIndex_Set
 				_fileIndex = value;
 			}
 		}
@@ -139,12 +131,10 @@ namespace Helpers.Extensions
 		{
 			get
 			{
-				// _FileProgress_FileName_Get
 				return _fileName;
 			}
 			set
 			{
-				// _FileProgress_FileName_Set
 				_fileName = value;
 			}
 		}
@@ -159,12 +149,10 @@ namespace Helpers.Extensions
 		{
 			get
 			{
-				// _FileProgress_TotalFiles_Get
 				return _totalFiles;
 			}
 			set
 			{
-				// _FileProgress_TotalFiles_Set
 				_totalFiles = value;
 			}
 		}
@@ -179,7 +167,6 @@ namespace Helpers.Extensions
 		public FileProgress()
 			: base()
 		{
-			// _FileProgress_FileProgress
 		}
 
 		/// <summary>
@@ -191,7 +178,6 @@ namespace Helpers.Extensions
 		public FileProgress(string message)
 			: base(message)
 		{
-			// _FileProgress_FileProgress_String
 		}
 
 		#endregion CONSTRUCTORS
@@ -204,7 +190,6 @@ namespace Helpers.Extensions
 		/// </returns>
 		public override string ToString()
 		{
-			// _FileProgress_ToString_Override
 			string message = this.Message;
 			bool hasFileName = !string.IsNullOrEmpty(_fileName);
 			bool hasIndexAndTotal = _fileIndex.HasValue && _totalFiles.HasValue;

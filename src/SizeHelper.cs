@@ -50,7 +50,6 @@ namespace Helpers.Extensions
 		/// </example>
 		public static Size Plus(this Size size, int width, int height)
 		{
-			// _Size_Plus
 			return new Size(size.Width + width, size.Height + height);
 		}
 
@@ -88,7 +87,6 @@ namespace Helpers.Extensions
 		/// </example>
 		public static Size Plus(this Size size, Size additionalSize)
 		{
-			// _Size_Plus
 			return new Size(size.Width + additionalSize.Width, size.Height + additionalSize.Height);
 		}
 
@@ -120,7 +118,6 @@ namespace Helpers.Extensions
 		/// </example>
 		public static Size Times(this Size size, decimal multiplier)
 		{
-			// _Size_Multiply
 			return new Size((int)(size.Width * multiplier), (int)(size.Height * multiplier));
 		}
 	}

@@ -55,7 +55,6 @@ namespace Helpers.Extensions
 		/// </example>
 		public static IList<string> Filter(this StringCollection values, IList<string> acceptedValues)
 		{
-			//! CODE: _StringCollection_Filter_IListString
 			return ListHelper.Filter(IEnumerableHelper.ToList<string>(values), acceptedValues, StringComparison.OrdinalIgnoreCase);
 		}
 
@@ -102,7 +101,6 @@ namespace Helpers.Extensions
 		/// </example>
 		public static IList<string> Filter(this StringCollection values, IList<string> acceptedValues, StringComparison stringComparison)
 		{
-			//! CODE: _StringCollection_Filter_IListString_StringComparison
 			return ListHelper.Filter(IEnumerableHelper.ToList<string>(values), acceptedValues, stringComparison);
 		}
 
@@ -116,7 +114,6 @@ namespace Helpers.Extensions
 		///	</returns>
 		public static bool Contains(this StringCollection stringCollection, string valueToFind, StringComparison stringComparison)
 		{
-			//! CODE: _StringCollection_Contains_String_StringComparison
 			if (valueToFind == null)
 				return false;
 

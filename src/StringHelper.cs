@@ -129,8 +129,6 @@ namespace Helpers.Extensions
 		/// <returns>An instance of the Type <paramref name="newType" />.</returns>
 		public static object Deserialize(this string xmlText, Type newType)
 		{
-			//! CODE: _String_Deserialize
-
 			using (MemoryStream ms = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xmlText)))
 			{
 				XmlSerializer xmlSerializedWriter = new XmlSerializer(newType);
@@ -159,7 +157,6 @@ namespace Helpers.Extensions
 		/// </remarks>
 		public static byte[] EncryptWithDpapi(this string text)
 		{
-			//! CODE: _String_EncryptWithDpapi
 			return EncryptWithDpapi(text, DataProtectionScope.LocalMachine, null);
 		}
 
@@ -183,7 +180,6 @@ namespace Helpers.Extensions
 		/// </remarks>
 		public static byte[] EncryptWithDpapi(this string text, string privateKey)
 		{
-            //! CODE: _String_EncryptWithDpapi_String
 			return EncryptWithDpapi(text, DataProtectionScope.LocalMachine, privateKey);
 		}
 
@@ -206,7 +202,6 @@ namespace Helpers.Extensions
 		/// </remarks>
 		public static byte[] EncryptWithDpapi(this string text, DataProtectionScope scope)
 		{
-			//! CODE: _String_EncryptWithDpapi_DataProtectionScope
 			return EncryptWithDpapi(text, scope, null);
 		}
 
@@ -233,8 +228,6 @@ namespace Helpers.Extensions
 		/// </remarks>
 		public static byte[] EncryptWithDpapi(this string text, DataProtectionScope scope, string privateKey)
 		{
-			//! CODE: _String_EncryptWithDpapi_DataProtectionScope_String
-
 			if (text == null) throw new ArgumentException("The argument passed into this method must not be null.", "text");
 
 			byte[] textBytes = System.Text.Encoding.UTF8.GetBytes(text);
@@ -256,8 +249,6 @@ namespace Helpers.Extensions
 		/// <remarks>Performs a case insensitive comparison.</remarks>
 		public static bool EndsWith(this string text, StringCollection testValues)
 		{
-			//! CODE: _String_EndsWith_StringCollection
-
 			return EndsWith(text, testValues, StringComparison.OrdinalIgnoreCase);
 		}
 
@@ -270,8 +261,6 @@ namespace Helpers.Extensions
 		/// </returns>
 		public static bool EndsWith(this string text, StringCollection testValues, StringComparison stringComparison)
 		{
-			//! CODE: _String_EndsWith_StringCollection_StringComparison
-
 			if (testValues == null)
 				return false;
 
@@ -295,8 +284,6 @@ namespace Helpers.Extensions
 		/// </returns>
 		public static bool EqualsOrBothNull(this string value, string other)
 		{
-			//! CODE: _String_EqualsOrBothNull_String
-
 			if (value == null)
 				return other == null;
 
@@ -315,8 +302,6 @@ namespace Helpers.Extensions
 		/// </returns>
 		public static bool EqualsOrBothNull(this string value, string other, StringComparison comparisonType)
 		{
-			// _String_EqualsOrBothNull_String_StringComparison
-
 			if (value == null)
 				return other == null;
 
@@ -336,8 +321,6 @@ namespace Helpers.Extensions
 		/// </returns>
 		public static bool IsEmailAddress(this string text)
 		{
-			//! CODE: _String_IsEmailAddress
-
 			return EmailAddressRegex.IsMatch(text);
 		}
 
@@ -349,8 +332,6 @@ namespace Helpers.Extensions
 		[SuppressMessage("Microsoft.Naming", "CA1704:IdentifiersShouldBeSpelledCorrectly", MessageId = "Fqdn")]
 		public static bool IsFqdnAddress(this string address)
 		{
-			//! CODE: _String_IsFqdnAddress
-
 			Regex fqdnTester = new Regex(FQDNADDRESS_PATTERN);
 			Match match = fqdnTester.Match(address);
 
@@ -364,8 +345,6 @@ namespace Helpers.Extensions
 		/// </returns>
 		public static bool IsEmpty(this string text)
 		{
-			//! CODE: _String_IsEmpty
-
 			return IsNullOrEmpty(text);
 		}
 
@@ -376,7 +355,6 @@ namespace Helpers.Extensions
 		/// </returns>
 		public static bool IsInteger(this string value)
 		{
-			//! CODE: _String_IsInteger
 			if (string.IsNullOrEmpty(value))
 			{
 				return false;
@@ -408,8 +386,6 @@ namespace Helpers.Extensions
 		/// </returns>
 		public static bool IsNotEmpty(this string text)
 		{
-			//! CODE: _String_IsNotEmpty
-
 			return !string.IsNullOrEmpty(text);
 		}
 
@@ -420,8 +396,6 @@ namespace Helpers.Extensions
 		/// </returns>
 		public static bool IsNotNullOrEmpty(this string text)
 		{
-			//! CODE: _String_IsNotNullOrEmpty
-
 			return !string.IsNullOrEmpty(text);
 		}
 
@@ -432,8 +406,6 @@ namespace Helpers.Extensions
 		/// </returns>
 		public static bool IsNullOrEmpty(this string text)
 		{
-			//! CODE: _String_IsNullOrEmpty
-
 			return string.IsNullOrEmpty(text);
 		}
 
@@ -448,8 +420,6 @@ namespace Helpers.Extensions
 		/// </remarks>
 		public static bool IsNullOrEmptyOrNA(this string text)
 		{
-			//! CODE: _String_IsNullOrEmptyOrNA
-
 			if (text == null)
 				return true;
 
@@ -470,7 +440,6 @@ namespace Helpers.Extensions
 		/// </returns>
 		public static bool IsNumeric(this string value)
 		{
-			//! CODE: _String_IsNumeric
 			if (string.IsNullOrEmpty(value))
 			{
 				return false;
@@ -520,8 +489,6 @@ namespace Helpers.Extensions
 		/// <returns><see langword="true"/> if <paramref name="text"/> is standardized, <see langword="false"/> otherwise.</returns>
 		public static bool IsPhoneNumber10(this string text)
 		{
-			//! CODE: _String_IsPhoneNumber10
-
 			if (string.IsNullOrEmpty(text))
 				return false;
 
@@ -535,8 +502,6 @@ namespace Helpers.Extensions
 		/// <returns><see langword="true"/> if <paramref name="text"/> is standardized, <see langword="false"/> otherwise.</returns>
 		public static bool IsSocialSecurityNumber(this string text)
 		{
-			//! CODE: _String_IsSocialSecurityNumber
-
 			if (string.IsNullOrEmpty(text)) 
 				return false;
 
@@ -550,8 +515,6 @@ namespace Helpers.Extensions
 		/// <returns><see langword="true"/> if <paramref name="text"/> is valid, <see langword="false"/> otherwise.</returns>
 		public static bool IsUrl(this string text)
 		{
-			//! CODE: _String_IsUrl
-
 			if (string.IsNullOrEmpty(text))
 				return false;
 
@@ -569,8 +532,6 @@ namespace Helpers.Extensions
 		/// </remarks>
 		public static bool IsValidDisplayName(this string text)
 		{
-			//! CODE: _String_IsValidDisplayName
-
 			Regex validDisplayNameTest = new Regex(@"^([a-zA-Z0-9-_ ]*[a-zA-Z0-9 ])?$");
 			Match match = validDisplayNameTest.Match(text);
 
@@ -584,8 +545,6 @@ namespace Helpers.Extensions
 		/// <returns><see langword="true"/> if <paramref name="text"/> is standardized, <see langword="false"/> otherwise.</returns>
 		public static bool IsZipCode(this string text)
 		{
-			//! CODE: _String_IsZipCode
-
 			if (string.IsNullOrEmpty(text))
 				return false;
 
@@ -646,7 +605,6 @@ namespace Helpers.Extensions
 		/// </example>
 		public static string PadRight(this string text, int minimumWidth, int maximumWidth)
 		{
-			//! CODE: _String_PadRight_Integer_Integer
 			return PadRight(text, minimumWidth, maximumWidth, ' ');
 		}
 
@@ -707,7 +665,6 @@ namespace Helpers.Extensions
 		/// </example>
 		public static string PadRight(this string text, int minimumWidth, int maximumWidth, char padWithValue)
 		{
-			//! CODE: _String_PadRight_Integer_Integer_Char
 			text = text ?? string.Empty;
 
 			if (maximumWidth <= 0)
@@ -726,8 +683,6 @@ namespace Helpers.Extensions
 		///	</returns>
 		public static string RemoveAmpersand(this string text)
 		{
-			// _String_RemoveAmpersand
-
 			if (string.IsNullOrEmpty(text))
 				throw new ArgumentNullException("text");
 
@@ -752,7 +707,6 @@ namespace Helpers.Extensions
 
 		public static string RemoveSpecialCharacters(this string text)
 		{
-			// _String_RemoveSpecialCharacters
 			if (_removeSpecialCharactersRegex == null)
 			{
 				_removeSpecialCharactersRegex = new Regex(@"\n|\r|\t");
@@ -770,8 +724,6 @@ namespace Helpers.Extensions
 		/// </returns>
 		public static string Repeat(this string textToRepeat, int numberOfRepeats)
 		{
-			// _String_Repeat_Integer
-
 			if (string.IsNullOrEmpty(textToRepeat))
 				throw new ArgumentNullException("textToRepeat");
 
@@ -806,7 +758,6 @@ namespace Helpers.Extensions
 		/// </example>
 		public static string[] Split(this string delimitedText, char delimiter)
 		{
-			//! CODE: _String_Split
 			if (string.IsNullOrEmpty(delimitedText))
 				return new string[0];
 
@@ -830,7 +781,6 @@ namespace Helpers.Extensions
 		/// </example>
 		public static string[] Split(this string delimitedText, char delimiter, int maxResults)
 		{
-			//! CODE: _String_Split_Integer
 			if (string.IsNullOrEmpty(delimitedText))
 				return new string[0];
 
@@ -844,8 +794,6 @@ namespace Helpers.Extensions
 		/// <returns><see langword="true" /> when <paramref name="text" /> is valid and starts with <paramref name="value"/>; <see langword="false" />, otherwise.</returns>
 		public static bool StartsWith(this string text, char value, bool ignoreCase)
 		{
-			//! CODE: _String_StartsWith_Char_Boolean
-
 			if (string.IsNullOrEmpty(text))
 				return false;
 
@@ -907,7 +855,6 @@ namespace Helpers.Extensions
 		///	</example>
 		public static string Substring(this string text, string startAfter, string endBefore)
 		{
-			// _String_Substring_String_String
 			if (text == null)
 				throw new ArgumentNullException("text");
 
@@ -982,7 +929,6 @@ namespace Helpers.Extensions
 		///	</example>
 		public static string Substring(this string text, string startAfter)
 		{
-			// _String_Substring_String
 			if (text == null)
 				throw new ArgumentNullException("text");
 
@@ -1017,8 +963,6 @@ namespace Helpers.Extensions
 		///	</returns>
 		public static bool? ToBoolean(this string booleanValue)
 		{
-			//! CODE: _String_ToBoolean
-
 			if (string.IsNullOrEmpty(booleanValue))
 				return null;
 
@@ -1053,7 +997,6 @@ namespace Helpers.Extensions
 		///	</returns>
 		public static byte[] ToBytes(this string text)
 		{
-			//! CODE: _String_ToBytes
 			if (string.IsNullOrEmpty(text))
 				return new byte[0];
 
@@ -1076,7 +1019,6 @@ namespace Helpers.Extensions
 		///	</returns>
 		public static byte[] ToBytes(this string text, int absoluteTextLength)
 		{
-			//! CODE: _String_ToBytes_Integer
 			if (string.IsNullOrEmpty(text))
 				return new byte[0];
 
@@ -1105,7 +1047,6 @@ namespace Helpers.Extensions
 		/// </example>
 		public static byte[] ToBytesByDelimiter(this string text)
 		{
-			//! CODE: _String_ToBytesByDelimiter
 			if (string.IsNullOrEmpty(text))
 				return new byte[0];
 
@@ -1128,7 +1069,6 @@ namespace Helpers.Extensions
 		///	</returns>
 		public static string ToCsv(this string text)
 		{
-			//! CODE: _String_ToCsv
 			if (string.IsNullOrEmpty(text))
 				return string.Empty;
 
@@ -1148,7 +1088,6 @@ namespace Helpers.Extensions
 		///	</returns>
 		public static object ToDatabaseValue(this string text)
 		{
-			//! CODE: _String_ToDbValue
 			if (string.IsNullOrEmpty(text))
 			{
 				return DBNull.Value;
@@ -1165,8 +1104,6 @@ namespace Helpers.Extensions
 		/// <remarks>Removes all punctuation except a decimal point before attempting conversion.</remarks>
 		public static decimal? ToDecimal(this string text)
 		{
-			//! CODE: _String_ToDecimal
-
 			#region Purify by removing all other text
 
 			string cleanText = ToNumeric(text, false, true);
@@ -1183,7 +1120,6 @@ namespace Helpers.Extensions
 		/// <remarks>Removes all punctuation except a decimal point before attempting conversion.</remarks>
 		public static decimal ToDecimalOrZero(this string text)
 		{
-			//! CODE: _String_ToDecimalOrZero
 			decimal? value = text.ToDecimal();
 			return value ?? 0.0M;
 		}
@@ -1195,7 +1131,6 @@ namespace Helpers.Extensions
 		///	</returns>
 		public static string ToHtml(this string text)
 		{
-			//! CODE: _String_ToHtml
 			if (string.IsNullOrEmpty(text))
 				return string.Empty;
 
@@ -1213,8 +1148,6 @@ namespace Helpers.Extensions
 		/// <remarks>Removes all punctuation before attempting conversion.</remarks>
 		public static int? ToInt(this string text)
 		{
-			//! CODE: _String_ToInt
-
 			string value = ToNumericText(text);
 			int convertedNumber = 0;
 			return (int.TryParse(value, out convertedNumber)) ? (int?)convertedNumber : null;
@@ -1227,7 +1160,6 @@ namespace Helpers.Extensions
 		[SuppressMessage("Microsoft.Naming", "CA1720:IdentifiersShouldNotContainTypeNames", MessageId = "int")]
 		public static int ToIntOrZero(this string text)
 		{
-			//! CODE: _String_ToIntOrZero
 			int? value = text.ToInt();
 			return (int?)value ?? 0;
 		}
@@ -1250,7 +1182,6 @@ namespace Helpers.Extensions
 		/// </example>
 		public static List<string> ToList(this string text, int itemLength)
 		{
-			//! CODE: _String_ToList_Integer
 			if (text == null)
 				throw new ArgumentNullException("text");
 
@@ -1279,8 +1210,6 @@ namespace Helpers.Extensions
 		/// <remarks>Removes all punctuation before attempting conversion.</remarks>
 		public static long? ToLong(this string text)
 		{
-			//! CODE: _String_ToLong
-
 			string value = ToNumericText(text);
 			long convertedNumber = 0L;
 			return (long.TryParse(value, out convertedNumber)) ? (long?)convertedNumber : null;
@@ -1293,7 +1222,6 @@ namespace Helpers.Extensions
 		[SuppressMessage("Microsoft.Naming", "CA1720:IdentifiersShouldNotContainTypeNames", MessageId = "long")]
 		public static long ToLongOrZero(this string text)
 		{
-			//! CODE: _String_ToLongOrZero
 			long? value = text.ToLong();
 			return (long?)value ?? 0L;
 		}
@@ -1317,7 +1245,6 @@ namespace Helpers.Extensions
 		/// </example>
 		public static string ToNumeric(this string text)
 		{
-			//! CODE: _String_ToNumeric
 			return ToNumeric(text, false, false);
 		}
 
@@ -1329,7 +1256,6 @@ namespace Helpers.Extensions
 		/// <returns>The purified value.</returns>
 		public static string ToNumeric(this string text, bool keepDashes)
 		{
-			//! CODE: _String_ToNumeric_Boolean
 			return ToNumeric(text, keepDashes, false);
 		}
 
@@ -1354,7 +1280,6 @@ namespace Helpers.Extensions
 		/// </example>
 		public static string ToNumeric(this string text, bool keepDashes, bool keepDecimals)
 		{
-			//! CODE: _String_ToNumeric_Boolean_Boolean
 			if (string.IsNullOrEmpty(text))
 				return string.Empty;
 
@@ -1385,7 +1310,6 @@ namespace Helpers.Extensions
 		/// <returns>All digits within <paramref name="text"/>.</returns>
 		public static string ToNumericText(this string text)
 		{
-			//! CODE: _String_ToNumericText
 			if (string.IsNullOrEmpty(text))
 				return string.Empty;
 
@@ -1412,8 +1336,6 @@ namespace Helpers.Extensions
 		/// <returns>An instance of the Type <paramref name="newType" />.</returns>
 		public static object ToObject(this string xmlText, Type newType)
 		{
-			//! CODE: _String_ToObject
-
 			if (string.IsNullOrEmpty(xmlText))
 				return null;
 
@@ -1441,8 +1363,6 @@ namespace Helpers.Extensions
 		/// <returns>An instance of the Type <paramref name="newType" />.</returns>
 		public static object ToObjectByDataContract(this string xmlText, Type newType)
 		{
-			//! CODE: _String_ToObjectByDataContract
-
 			if (string.IsNullOrEmpty(xmlText))
 				return null;
 
@@ -1475,8 +1395,6 @@ namespace Helpers.Extensions
 		[SuppressMessage("Microsoft.Design", "CA1004:GenericMethodsShouldProvideTypeParameter")]
 		public static T ToObjectByDataContract<T>(this string xmlText)
 		{
-			// _String_ToObjectByDataContractT
-
 			if (string.IsNullOrEmpty(xmlText))
 				return default(T);
 
@@ -1500,7 +1418,6 @@ namespace Helpers.Extensions
 		/// </exception>
 		public static SecureString ToSecureString(this string text)
 		{
-			//! CODE: _String_ToSecureString
 			if (text == null)
 				throw new ArgumentNullException("text");
 
@@ -1531,7 +1448,6 @@ namespace Helpers.Extensions
 		/// </returns>
 		public static string[] ToSortedUniqueArray(this string[] value)
 		{
-			//! CODE: _String_ToSortedUniqueArray
 			if (value == null)
 				return new string[0];
 
@@ -1546,7 +1462,6 @@ namespace Helpers.Extensions
 		[SuppressMessage("Microsoft.Design", "CA1002:DoNotExposeGenericLists")]
 		public static List<string> ToSortedUniqueList(this string[] value)
 		{
-			//! CODE: _String_ToSortedUniqueList
 			if (value == null)
 				return new List<string>();
 
@@ -1569,7 +1484,6 @@ namespace Helpers.Extensions
 		///	</returns>
 		public static string TrimToNull(this string value)
 		{
-			//! CODE: _String_TrimToNull
 			if (string.IsNullOrEmpty(value))
 				return null;
 
@@ -1615,8 +1529,6 @@ namespace Helpers.Extensions
 		///	</returns>
 		public static string XmlReadAttribute(this string xmlText, string elementName, string attributeName)
 		{
-			//! CODE: _String_XmlReadAttribute_String_String
-
 			return XmlReadAttribute(xmlText, elementName, attributeName, StringComparison.OrdinalIgnoreCase);
 		}
 
@@ -1655,8 +1567,6 @@ namespace Helpers.Extensions
 		///	</returns>
 		public static string XmlReadAttribute(this string xmlText, string elementName, string attributeName, StringComparison stringComparison)
 		{
-			//! CODE: _String_XmlReadAttribute_String_String_StringComparison
-
 			if (string.IsNullOrEmpty(xmlText))
 				throw new ArgumentNullException("xmlText");
 
