@@ -78,10 +78,10 @@ namespace Helpers.Extensions
 		{
 			if (dictionary == null) return default(TValue);
 			if (dictionary.Count < 1) return default(TValue);
-            foreach (var value in dictionary.Keys)
+            foreach (var thisKey in dictionary.Keys)
             {
-                if (value.Equals(key, stringComparison))
-                    return dictionary[value];
+                if (thisKey.Equals(key, stringComparison))
+                    return dictionary[thisKey];
             }
             return default(TValue);
 		}

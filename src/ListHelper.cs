@@ -162,11 +162,11 @@ namespace Helpers.Extensions
 			StringBuilder buffer = new StringBuilder();
 
 			foreach ( TValue item in list ) {
-				object itemX = item;
+				object itemValue = item;
 				// itemFormat is applied to each item's text with nothing between items, and a null
 				// item is formatted as "". Example: {"a", null, "b"} with "[{0}]" gives
 				// "[a][][b]". A null itemFormat adds each item's text as it is.
-				buffer.Append( string.Format( cultureInfo, itemFormat ?? "{0}", ( itemX ?? "" ).ToString() ) );
+				buffer.Append( string.Format( cultureInfo, itemFormat ?? "{0}", ( itemValue ?? "" ).ToString() ) );
 			}
 
 			return buffer.ToString();

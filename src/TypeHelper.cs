@@ -33,13 +33,10 @@ namespace Helpers.Extensions
 
 			Dictionary<string, FieldInfo> result = new Dictionary<string, FieldInfo>();
 
-			FieldInfo fieldInfo;
 			string fieldInfoName;
 
-			foreach(FieldInfo fieldInfoLoopVariable in dataType.GetFields(bindings))
+			foreach(FieldInfo fieldInfo in dataType.GetFields(bindings))
 			{
-				fieldInfo = fieldInfoLoopVariable;
-
 				fieldInfoName = fieldInfo.Name;
 				if(StringHelper.IsNullOrEmpty(fieldInfoName)) continue;
 				result.Add(fieldInfoName, fieldInfo);

@@ -22,13 +22,10 @@ namespace Helpers.Extensions
 
 			var certificatesToDelete = new List<X509Certificate2>();
 
-			X509Certificate2 certificate;
 			string certificateFriendlyName;
 
-			foreach(var certificateLoopVariable in certificates)
+			foreach(var certificate in certificates)
 			{
-				certificate = certificateLoopVariable;
-
 				certificateFriendlyName = certificate.FriendlyName;
 				if(string.IsNullOrEmpty(certificateFriendlyName)) continue;
 
@@ -38,9 +35,9 @@ namespace Helpers.Extensions
 				}
 			}
 
-			foreach(var certificateLoopVariable in certificatesToDelete)
+			foreach(var certificate in certificatesToDelete)
 			{
-				store.Remove(certificateLoopVariable);
+				store.Remove(certificate);
 			}
 		}
 		#endregion

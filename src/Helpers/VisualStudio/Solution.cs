@@ -40,17 +40,17 @@ namespace Helpers.VisualStudio {
                         continue;
                     }
                     if (lineText.StartsWith("Project", StringComparison.Ordinal)) {
-                        var projectGuid = lineText.Substring("=", ",");
-                        projectGuid = projectGuid.Replace('"', ' ').Trim();
+                        var projectName = lineText.Substring("=", ",");
+                        projectName = projectName.Replace('"', ' ').Trim();
                         var filePath = lineText.Substring(",");
                         filePath = filePath.Substring("\"", "\"");
                         if (filePath.EndsWith(".csproj", StringComparison.OrdinalIgnoreCase) ||
                             filePath.EndsWith(".vbproj", StringComparison.OrdinalIgnoreCase)) {
                             filePath = Path.GetFullPath(Path.Combine(directory, filePath));
-                            _projectPaths.Add(projectGuid, filePath);
+                            _projectPaths.Add(projectName, filePath);
                             using (var projectReader = new StreamReader(filePath)) {
                                 string projectText = projectReader.ReadToEnd();
-                                var webProject = WebProject.Create(projectGuid, filePath, projectText);
+                                var webProject = WebProject.Create(projectName, filePath, projectText);
                                 if (webProject == null) {
                                     continue;
                                 }
