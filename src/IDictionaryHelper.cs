@@ -20,8 +20,7 @@ namespace Helpers.Extensions
             if ( dictionary.ContainsKey( key ) )
             return dictionary[key];
 
-            TValue comparison = default( TValue );
-            TValue newInstance = (comparison != null) ? (default(TValue)) : new TValue();
+            TValue newInstance = (default(TValue) != null) ? default(TValue) : new TValue();
             dictionary.Add(key, newInstance);
 
             return newInstance;

@@ -195,8 +195,7 @@ namespace Helpers.Extensions
 
 					// ExitCode is read only after the parameterless WaitForExit, which also waits
 					// for the asynchronous error handler to finish.
-					int returnCode = process.ExitCode;
-					_returnCode = returnCode;
+					_returnCode = process.ExitCode;
 
 					string errorMessage = standardErrorOutputBuilder.ToString();
 					// Any error output marks the run as failed, even when the exit code is 0.

@@ -169,7 +169,7 @@ namespace Helpers.Extensions
 			}
 			finally
 			{
-				if (registryKey != null) ((IDisposable)registryKey).Dispose();
+				if (registryKey != null) registryKey.Dispose();
 			}
 		}
 
@@ -241,7 +241,7 @@ namespace Helpers.Extensions
 			}
 			finally
 			{
-				if (registryKey != null) ((IDisposable)registryKey).Dispose();
+				if (registryKey != null) registryKey.Dispose();
 			}
 		}
 

@@ -1111,7 +1111,7 @@ namespace Helpers.Extensions
 			#endregion Purify by removing all other text
 
 			decimal convertedNumber = 0.0M;
-			return (decimal.TryParse(cleanText, out convertedNumber)) ? (decimal?)convertedNumber : (decimal?)null;
+			return (decimal.TryParse(cleanText, out convertedNumber)) ? (decimal?)convertedNumber : null;
 		}
 
 		/// <overloads>Converts the string representation of a decimal to its <see cref="System.Decimal"/> equivalent.</overloads>
@@ -1161,7 +1161,7 @@ namespace Helpers.Extensions
 		public static int ToIntOrZero(this string text)
 		{
 			int? value = text.ToInt();
-			return (int?)value ?? 0;
+			return value ?? 0;
 		}
 		/// <overloads>Converts a <see cref="System.String"/> to a <see cref="System.Collections.Generic.List{T}"/> of type <see cref="System.String"/>.</overloads>
 		/// <summary>Converts a <see cref="System.String"/> to a <see cref="System.Collections.Generic.List{T}"/> of type <see cref="System.String"/>.</summary>
@@ -1223,7 +1223,7 @@ namespace Helpers.Extensions
 		public static long ToLongOrZero(this string text)
 		{
 			long? value = text.ToLong();
-			return (long?)value ?? 0L;
+			return value ?? 0L;
 		}
 
 		/// <summary>

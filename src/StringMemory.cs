@@ -116,7 +116,7 @@ namespace Helpers.Extensions {
         }
 
         private void ReadAsync(Action<string> messageHandler, Mutex mutex, StringBuilder messageBuilder) {
-            MutexWaitOneSafely(mutex, -1, "ReadAsync(...)");
+            MutexWaitOneSafely(mutex, Timeout.Infinite, "ReadAsync(...)");
             using (var memoryStream = _memoryMappedFile.CreateViewStream()) {
                 if (memoryStream.Length < Encoding.Unicode.GetByteCount("<Message>")) {
                     return;
@@ -207,7 +207,7 @@ namespace Helpers.Extensions {
             var messageId = DateTime.Now.Ticks;
             while (true) {
                 try {
-                    MutexWaitOneSafely(mutex, -1, "Write(...)");
+                    MutexWaitOneSafely(mutex, Timeout.Infinite, "Write(...)");
                     Trace.WriteLine("");
                     Trace.WriteLine("Message Sent " + messageId.ToString(CultureInfo.InvariantCulture));
                     Trace.WriteLine(text);
@@ -228,7 +228,7 @@ namespace Helpers.Extensions {
             DateTime? expiresAtUtc = timeout.HasValue ? DateTime.Now + timeout : null;
             while (timeout.HasValue == false || DateTime.Now < expiresAtUtc.Value) {
                 try {
-                    MutexWaitOneSafely(mutex, -1, "Write(...)");
+                    MutexWaitOneSafely(mutex, Timeout.Infinite, "Write(...)");
                     using (var memoryStream = _memoryMappedFile.CreateViewStream()) {
                         if (memoryStream.Length >= Encoding.Unicode.GetByteCount("</Message>")) {
                             memoryStream.Seek(0, SeekOrigin.Begin);
